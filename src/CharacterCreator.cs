@@ -827,6 +827,94 @@ namespace WFRP_Backend
         {
             return this;
         }
+
+        /// <summary>
+        /// Like RandomCareer, but the roll is over the whole career catalogue rather than the
+        /// species table.
+        /// </summary>
+        public ISelectCharacteristicsStage SuperRandomCareer()
+        {
+            var names = WFRP_Backend.Career.GetAllCareerLocal(null).Select(x => x.MainName).ToList();
+            var career = WFRP_Backend.Career.Lookup(_char, names[_rnd.Next(names.Count)]);
+            career.ForceAddToCharacter();
+            career.Trappings[0].ForEach(x => x.ForceAddToCharacter()); //starting trappings
+            Trapping.GetStartingTrappings(_char, career.Class)
+                .ForEach(x => x.ForceAddToCharacter());
+            _char.AddXP(20);
+            return this;
+        }
+
+        /// <summary>
+        /// Spreads the forty advances evenly over the first skill of each group of the first
+        /// career level; the first groups take any remainder.
+        /// </summary>
+        public ISelectTalentStage EvenSkillAllocation()
+        {
+            var names = _char.Career.Skills[0].Select(x => x[0].ToString()).ToArray();
+            return AllocateSkills(names.Select((name, i) => (name, 40 / names.Length + (i < 40 % names.Length ? 1 : 0))).ToArray());
+        }
+
+        public ISelectHairColorStage SetHeight(int HeightInCm)
+        {
+            _char.Height = HeightInCm;
+            return this;
+        }
+
+        /// <summary>
+        /// Buys, at random, what the current career offers and the XP pays for, until the next
+        /// purchase would take more than XP from what the character had.
+        /// </summary>
+        private IFinalStage SpendXPOn(int XP, bool skills, bool talents, bool characteristics)
+        {
+            int keep = Math.Max(_char.XpCurrent - XP, 0);
+            while (true)
+            {
+                var options = new List<(int Cost, Action Buy)>();
+                if (skills)
+                    options.AddRange(_char.Career.AvailableSkills
+                        .Select(x => _char.GetSkill(x.Name, x.Specialisation) ?? x)
+                        .Where(x => x.CanAdvance)
+                        .Select(x => (x.CostToAdvance, _char.HasSkill(x.Name, x.Specialisation) ? (Action)x.Advance : x.AddToCharacter)));
+                if (talents)
+                    options.AddRange(_char.Career.AvailableTalents.Where(x => x.CanAdvance).Select(x => (x.CostToAdvance, (Action)x.Advance)));
+                if (characteristics)
+                    options.AddRange(_char.Characteristics.Where(x => x.CanAdvance).Select(x => (x.CostToAdvance, (Action)x.Advance)));
+                options.RemoveAll(x => _char.XpCurrent - x.Cost < keep);
+                if (options.Count == 0)
+                    return this;
+                options[_rnd.Next(options.Count)].Buy();
+            }
+        }
+
+        public IFinalStage SpendXPOnSkills(int XP)
+        {
+            return SpendXPOn(XP, true, false, false);
+        }
+
+        public IFinalStage SpendXPOnTalents(int XP)
+        {
+            return SpendXPOn(XP, false, true, false);
+        }
+
+        /// <summary>
+        /// Spends all current XP on the career's skills, talents and characteristics.
+        /// </summary>
+        public IFinalStage SpendXP()
+        {
+            return SpendXPOn(_char.XpCurrent, true, true, true);
+        }
+
+        public IFinalStage LvlCareer()
+        {
+            _char.Career.Advance();
+            return this;
+        }
+
+        public IFinalStage ChangeToCareer(string NewCareer)
+        {
+            WFRP_Backend.Career.Lookup(_char, NewCareer).AddToCharacter();
+            return this;
+        }
         #endregion
 
         public ISelectSkillAllocationStage SelectRandomTalents(string[] talents)

@@ -583,6 +583,7 @@ namespace WFRP_Backend
         {
             if (!CanAddToCharacter)
                 return;
+            Parent.SpendXP(CostToAddToCharacter);
             ForceAddToCharacter();
         }
         /// <summary> Add skill to character, forcefuly</summary>

@@ -8,14 +8,14 @@ namespace WFRP_Backend
         /// </summary>
         public static void Test()
         {
-            var character = new Character();
+            var character = new Character("Tester");
             Species.HumanReiklander(character).AddToCharacter();
 
-            string json = System.Text.Json.JsonSerializer.Serialize(character, new System.Text.Json.JsonSerializerOptions() { IncludeFields = true, WriteIndented = true});
+            string json = Newtonsoft.Json.JsonConvert.SerializeObject(character, Newtonsoft.Json.Formatting.Indented);
             Console.WriteLine(json);
             // The deserialized result is discarded; this call only checks that the JSON produced
             // above can be read back into a Character.
-            System.Text.Json.JsonSerializer.Deserialize<Character>(json, new System.Text.Json.JsonSerializerOptions() { IncludeFields = true, WriteIndented = true});
+            Newtonsoft.Json.JsonConvert.DeserializeObject<Character>(json);
         }
     }
 }

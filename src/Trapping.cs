@@ -412,9 +412,19 @@ namespace WFRP_Backend
         {
             return GetAllMeleeWeaponsLocal(parent).FirstOrDefault(x => x.Name.ToLower().Trim() == tName.ToLower().Trim());
         }
+        /// <summary>
+        /// The trappings every career of the class starts with, as far as the catalogue holds them.
+        /// </summary>
         public static IEnumerable<Trapping> GetStartingTrappings(Character @char, Class @class)
         {
-            return Enumerable.Empty<Trapping>();
+            string[] names = @class switch
+            {
+                Class.Courtiers or Class.Warriors => new[] { "Dagger", "Pouch" },
+                Class.Rangers => new[] { "Dagger", "Pouch", "Backpack" },
+                Class.Riverfolk => new[] { "Dagger", "Pouch", "Sling Bag", "Flask" },
+                _ => new[] { "Dagger", "Pouch", "Sling Bag" },
+            };
+            return GetAllTrappingsLocal(@char).Where(x => names.Contains(x.Name));
         }
         #endregion
 
