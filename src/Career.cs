@@ -73,15 +73,12 @@ namespace WFRP_Backend {
         [JsonIgnore]
         private List<List<Skill>>[]? _Skills;
         [JsonIgnore]
-        private List<Skill>? _ExtraSkills;
-        [JsonIgnore]
         private List<Talent>? _AvailableTalents;
 
         public void AddParent(Character parent)
         {
             Parent = parent;
             _Skills = null;
-            _ExtraSkills = null;
             _AvailableTalents = null;
         }
 
@@ -96,7 +93,7 @@ namespace WFRP_Backend {
             get { return _Skills ??= LevelSkills.Select(level => level.Select(group => Skill.Lookup(Parent, group, MainName)).ToList()).ToArray(); }
         }
         [JsonIgnore]
-        public List<Skill> AvailableExtraSkills { get { return _ExtraSkills ??= Skill.Lookup(Parent, ExtraSkills, MainName).ToList(); } }
+        public List<Skill> AvailableExtraSkills { get { return Skill.Lookup(Parent, ExtraSkills, MainName).ToList(); } }
         /// <summary>
         /// Every skill of the levels up to the current one, and the extra skills, once each.
         /// </summary>

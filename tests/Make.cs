@@ -1,5 +1,8 @@
 using WFRP_Backend;
 
+// Tests share FirebaseHandler's static state and the console, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace WFRP_Backend.Tests
 {
     /// <summary>
