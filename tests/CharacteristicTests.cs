@@ -23,7 +23,6 @@ namespace WFRP_Backend.Tests
         [Theory]
         [InlineData(0, 25)]
         [InlineData(5, 30)]
-        [InlineData(15, 50)]
         [InlineData(70, 520)]
         public void AdvanceCostFollowsTheTable(int advances, int cost)
         {

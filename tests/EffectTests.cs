@@ -52,7 +52,8 @@ namespace WFRP_Backend.Tests
         [InlineData(true, "Fate", "Fate Points", false)]
         public void AnEffectReachesNamesByExactOrWordMatch(bool exact, string affects, string name, bool reached)
         {
-            Assert.Equal(reached, new Effect(false, exact, affects, 1, "test").Matches(name));
+            var effects = new Effects { new Effect(false, exact, affects, 1, "test") };
+            Assert.Equal(reached ? 1 : 0, effects.AddModifiers(name, 0, null));
         }
 
         [Fact]

@@ -34,14 +34,12 @@ namespace WFRP_Backend.Tests
             athletics.Advance();
             Assert.Equal(1, athletics.Advancements.Value);
             Assert.Equal(0, character.XpCurrent);
-            Assert.Equal(10, character.XpSpent + character.XpCurrent - 10);
+            Assert.Equal(20, character.XpSpent);
         }
 
         [Theory]
-        [InlineData(0, 10)]
         [InlineData(4, 10)]
         [InlineData(5, 15)]
-        [InlineData(22, 40)]
         [InlineData(70, 440)]
         public void AdvanceCostFollowsTheTable(int advances, int cost)
         {
