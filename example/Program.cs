@@ -5,14 +5,14 @@ using WFRP_Backend.Stubs;
 var character = CharacterCreator.BuildRandom("example-user", 7);
 FirebaseHandler.Initialize(new FirebaseJSRuntime("example-user"));
 character.Id = await FirebaseHandler.PushCharacter(character);
-Console.WriteLine($"Saved {character.FullName} as {character.Id}");
+var skill = character.Skills.First(x => x.Advancements > 0);
+Console.WriteLine($"Saved {character.FullName} as {character.Id}: {character.Gold} GC {character.Silver}/{character.Copper}, {skill} {skill.Advancements.Value} advances, {character.Trappings.Count} trappings");
 
 character.Name = "Hilde";
 character.Gold += 2;
 var sword = Trapping.Lookup(character, "Sword")!;
 sword.AddToCharacter();
 sword.Equip();
-var skill = character.Skills.First(x => x.Advancements > 0);
 skill.ForceAdvance();
 
 foreach (var row in (await FirebaseHandler.GetCharacterPreviews())!)
