@@ -250,6 +250,11 @@ namespace WFRP_Backend
             int maxRoll = _char.Species.MaxRoll;
             int roll = _rnd.Next(1, maxRoll + 1);
             var career = _char.Species.GetCareer(roll);
+            return TakeRolledCareer(career);
+        }
+
+        private ISelectCharacteristicsStage TakeRolledCareer(Career career)
+        {
             career.ForceAddToCharacter();
             career.Trappings[0].ForEach(x => x.ForceAddToCharacter()); //starting trappings
             Trapping.GetStartingTrappings(_char, career.Class)
@@ -835,13 +840,7 @@ namespace WFRP_Backend
         public ISelectCharacteristicsStage SuperRandomCareer()
         {
             var names = WFRP_Backend.Career.GetAllCareerLocal(null).Select(x => x.MainName).ToList();
-            var career = WFRP_Backend.Career.Lookup(_char, names[_rnd.Next(names.Count)]);
-            career.ForceAddToCharacter();
-            career.Trappings[0].ForEach(x => x.ForceAddToCharacter()); //starting trappings
-            Trapping.GetStartingTrappings(_char, career.Class)
-                .ForEach(x => x.ForceAddToCharacter());
-            _char.AddXP(20);
-            return this;
+            return TakeRolledCareer(WFRP_Backend.Career.Lookup(_char, names[_rnd.Next(names.Count)]));
         }
 
         /// <summary>
