@@ -31,10 +31,6 @@ namespace WFRP_Backend
         {
             return property.Value;
         }
-        public override string ToString()
-        {
-            return Value?.ToString() ?? "";
-        }
         public Property(string name, Character parent, T value = default)
         {
             Name = name;
