@@ -411,15 +411,16 @@ namespace WFRP_Backend
             }
         }
         /// <summary>
-        /// Height is kept in inches. For example, 70 is shown as 5'10".
+        /// Height is kept in centimetres and shown in feet and inches, to the nearest inch. For example, 178 is shown as 5'10".
         /// </summary>
         [JsonIgnore]
         public string GetHeight
         {
             get
             {
-                int Feet = Height / 12;
-                int inches = Height - Feet * 12;
+                int totalInches = (int)Math.Round(Height / 2.54);
+                int Feet = totalInches / 12;
+                int inches = totalInches - Feet * 12;
                 return $"{Feet}'{inches}\"";
             }
         }

@@ -22,7 +22,7 @@ namespace WFRP_Backend.Tests
                 .SetWealth(1, 2, 3)
                 .SetName("Grom")
                 .SetAge(50)
-                .SetHeight(130)
+                .SetHeight(5, 10)
                 .SetHairColor("Black")
                 .SetEyeColor("Brown")
                 .Create();
@@ -37,7 +37,8 @@ namespace WFRP_Backend.Tests
             Assert.Equal(10, character.GetSkill("Athletics", "").Advancements.Value);
             Assert.True(character.HasTalent("Strong-minded") && character.HasTalent("Warrior Born"));
             Assert.Equal(Trapping.MoneyConverter(1, 2, 3), character.Money);
-            Assert.Equal(("Grom", 50, 130, "Black", "Brown"), (character.Name, character.Age, character.Height, character.Hair, character.Eyes));
+            Assert.Equal(("Grom", 50, 177, "Black", "Brown"), (character.Name, character.Age, character.Height, character.Hair, character.Eyes));
+            Assert.Equal("5'10\"", character.GetHeight);
             Assert.Equal(15, character.MaxWounds);
             Assert.Equal(character.MaxWounds, character.Wounds);
         }
