@@ -116,21 +116,21 @@ namespace WFRP_Backend
         [JsonProperty]
         private Property<int> _MaxCorruptionPointsModifier;
         public List<Spell> MemorizedSpells;
-        private (int, uint) _LastMemorizeableSpellsID;
+        private (int, uint, string, int) _LastMemorizeableSpellsID;
         private List<Spell> _LastMemorizeableSpells;
         public Property<string> MemorizeableSpells;
         public Property<string> ExtraSpells;
-        private (int, uint) _LastAvailableSpellsID;
+        private (int, uint, string) _LastAvailableSpellsID;
         private List<Spell> _LastAvailableSpells;
 
         [JsonProperty]
         private Property<int> _Sin;
         public List<Prayer> ManifestedPrayers;
-        private (int, uint) _LastManifestablePrayersID;
+        private (int, uint, string) _LastManifestablePrayersID;
         private List<Prayer> _LastManifestablePrayers;
         public Property<string> ManifestablePrayers;
         public Property<string> ExtraPrayers;
-        private (int, uint) _LastAvailablePrayersID;
+        private (int, uint, string) _LastAvailablePrayersID;
         private List<Prayer> _LastAvailablePrayers;
 
         [JsonIgnore]
@@ -1364,13 +1364,12 @@ namespace WFRP_Backend
         {
             get
             {
-                // The cached result is reused while the memorized count and the effect state id
-                // are unchanged. Any other change to the MemorizeableSpells text or to XpCurrent
-                // is not seen until one of those two changes.
+                // The cached result is reused while the memorized count, the effect state id, the
+                // MemorizeableSpells text and XpCurrent are all unchanged.
                 if (_LastMemorizeableSpells != null)
                 {
                     var id = _LastMemorizeableSpellsID;
-                    if (id.Item1 == MemorizedSpells.Count && id.Item2 == GetEffectID())
+                    if (id == (MemorizedSpells.Count, GetEffectID(), MemorizeableSpells?.Value, XpCurrent))
                     {
                         return _LastMemorizeableSpells;
                     }
@@ -1398,7 +1397,7 @@ namespace WFRP_Backend
                 // Keeps only spells whose cost fits within current XP, then drops duplicates by
                 // hash code and keeps the first of each.
                 _LastMemorizeableSpells = ret.Where(x => x.CostToAddToCharacter <= XpCurrent).GroupBy(x => x.GetHashCode()).Select(x => x.First()).ToList();
-                _LastMemorizeableSpellsID = (MemorizedSpells.Count, GetEffectID());
+                _LastMemorizeableSpellsID = (MemorizedSpells.Count, GetEffectID(), MemorizeableSpells?.Value, XpCurrent);
                 return _LastMemorizeableSpells;
             }
         }
@@ -1436,7 +1435,7 @@ namespace WFRP_Backend
                 if (_LastAvailableSpells != null)
                 {
                     var id = _LastAvailableSpellsID;
-                    if (id.Item1 == MemorizedSpells.Count && id.Item2 == GetEffectID())
+                    if (id == (MemorizedSpells.Count, GetEffectID(), ExtraSpells?.Value))
                     {
                         return _LastAvailableSpells;
                     }
@@ -1451,7 +1450,7 @@ namespace WFRP_Backend
                     }
                 });
                 _LastAvailableSpells = ret;
-                _LastAvailableSpellsID = (MemorizedSpells.Count, GetEffectID());
+                _LastAvailableSpellsID = (MemorizedSpells.Count, GetEffectID(), ExtraSpells?.Value);
                 return ret;
             }
         }
@@ -1474,8 +1473,8 @@ namespace WFRP_Backend
             }
         }
         /// <summary>
-        /// Uses the same caching rule as the memorizeable spells, keyed on the manifested count and
-        /// the effect state id. Prayers are matched by name alone.
+        /// Uses the same caching rule as the memorizeable spells, keyed on the manifested count, the
+        /// effect state id and the ManifestablePrayers text. Prayers are matched by name alone.
         /// </summary>
         [JsonIgnore]
         public List<Prayer> AvailableManifestablePrayers
@@ -1485,7 +1484,7 @@ namespace WFRP_Backend
                 if (_LastManifestablePrayers != null)
                 {
                     var id = _LastManifestablePrayersID;
-                    if (id.Item1 == ManifestedPrayers.Count && id.Item2 == GetEffectID())
+                    if (id == (ManifestedPrayers.Count, GetEffectID(), ManifestablePrayers?.Value))
                     {
                         return _LastManifestablePrayers;
                     }
@@ -1506,7 +1505,7 @@ namespace WFRP_Backend
                     });
                 }
                 _LastManifestablePrayers = ret;
-                _LastManifestablePrayersID = (ManifestedPrayers.Count, GetEffectID());
+                _LastManifestablePrayersID = (ManifestedPrayers.Count, GetEffectID(), ManifestablePrayers?.Value);
                 return ret;
             }
         }
@@ -1538,7 +1537,7 @@ namespace WFRP_Backend
                 if (_LastAvailablePrayers != null)
                 {
                     var id = _LastAvailablePrayersID;
-                    if (id.Item1 == ManifestedPrayers.Count && id.Item2 == GetEffectID())
+                    if (id == (ManifestedPrayers.Count, GetEffectID(), ExtraPrayers?.Value))
                     {
                         return _LastAvailablePrayers;
                     }
@@ -1553,7 +1552,7 @@ namespace WFRP_Backend
                     }
                 });
                 _LastAvailablePrayers = ret;
-                _LastAvailablePrayersID = (ManifestedPrayers.Count, GetEffectID());
+                _LastAvailablePrayersID = (ManifestedPrayers.Count, GetEffectID(), ExtraPrayers?.Value);
                 return ret;
             }
         }

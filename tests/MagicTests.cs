@@ -14,10 +14,16 @@ namespace WFRP_Backend.Tests
             character.AvailableMemorizeableSpells[0].AddToCharacter();
             Assert.Equal(50, character.XpCurrent);
             Assert.Empty(character.AvailableMemorizeableSpells);
+            character.AddXP(50);
+            Assert.Equal(2, character.AvailableMemorizeableSpells.Count);
+            character.MemorizeableSpells.Value = "";
+            Assert.Empty(character.AvailableMemorizeableSpells);
 
             character.ExtraSpells.Value = "Bolt\nDart";
             var available = character.AvailableSpells;
             Assert.Equal(new[] { "Dart 0", "Bolt 8", "Bolt 8" }, available.Select(x => $"{x.Name} {x.CN.Value}"));
+            character.ExtraSpells.Value = "";
+            Assert.Single(character.AvailableSpells);
             Assert.Empty(Spell.Lookup(character, "Fireball"));
         }
 
@@ -48,6 +54,8 @@ namespace WFRP_Backend.Tests
 
             character.ExtraPrayers.Value = "Heal Wounds\nBlessing of Battle";
             Assert.Equal(new[] { "Blessing of Battle", "Twin-Tailed Comet", "Heal Wounds" }, character.AvailablePrayers.Select(x => x.Name));
+            character.ExtraPrayers.Value = "";
+            Assert.Equal(2, character.AvailablePrayers.Count);
             Assert.Equal(200, Prayer.Lookup(character, "Waterwalk")[0].CostToAddToCharacter);
         }
     }
