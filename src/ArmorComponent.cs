@@ -59,13 +59,13 @@ public class ArmorComponent : ICharacterElement
                         Source = x.Source
                     };
                     int modifier = Convert.ToInt32(eff.Modifier);
-                    // "Penalties" moves the value toward zero from either side; a zero penalty
-                    // stays zero.
+                    // "Penalties" moves the value toward zero from either side and stops at zero;
+                    // a zero penalty stays zero.
                     if (modifier < 0) {
-                        modifier += ActiveQualities.Sum(q => q.GetModifier<int>("Penalties"));
+                        modifier = System.Math.Min(modifier + ActiveQualities.Sum(q => q.GetModifier<int>("Penalties")), 0);
                     } else if (modifier > 0)
                     {
-                        modifier -= ActiveQualities.Sum(q => q.GetModifier<int>("Penalties"));
+                        modifier = System.Math.Max(modifier - ActiveQualities.Sum(q => q.GetModifier<int>("Penalties")), 0);
                     }
                     // Each "PenaltiesDoubling" point doubles the result: penalty -1 with two
                     // points gives -4.

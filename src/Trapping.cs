@@ -778,7 +778,7 @@ namespace WFRP_Backend
             yield return CreateArmor(parent, "Leather Leggings", 1, MoneyConverter(silver: 14), 1, Rarity.Common, EquipLocations.Legs, "Light Armor");
             yield return CreateArmor(parent, "Leather Skullcap", 1, MoneyConverter(silver: 8),0, Rarity.Common, EquipLocations.Head, "Light Armor");
 
-            yield return CreateArmor(parent, "Leather Breastplate", 2, MoneyConverter(silver: 8), 1, Rarity.Scarce, EquipLocations.Head, "Heavy Armor",
+            yield return CreateArmor(parent, "Leather Breastplate", 2, MoneyConverter(silver: 8), 1, Rarity.Scarce, EquipLocations.Body, "Heavy Armor",
                 new Quality[] { Quality.Weakpoints });
 
             yield return CreateArmor(parent, "Mail Chausses", 2, MoneyConverter(gold: 2), 3, Rarity.Scarce, EquipLocations.Legs, "Medium Armor",
@@ -790,7 +790,7 @@ namespace WFRP_Backend
             yield return CreateArmor(parent, "Mail Coif", 2, MoneyConverter(gold: 1), 2, Rarity.Scarce, EquipLocations.Head, "Medium Armor",
                 new Quality[] { Quality.Flexible, Quality.Partial }, 
                 penalties: new Effects() { 
-                    new Effect(false, false, "Stealth TotalModifier", -10, "Mail Chausses"),
+                    new Effect(false, false, "Stealth TotalModifier", -10, "Mail Coif"),
                     new Effect(false, false, "Perception PercentageModifier", -10, "Mail Coif")
                 });
 
@@ -808,13 +808,13 @@ namespace WFRP_Backend
                 });
             
             yield return CreateArmor(parent, "Plate Leggings", 2, MoneyConverter(gold: 10), 3,Rarity.Rare, EquipLocations.Legs, "Heavy Armor",
-                new Quality[] { Quality.Impenetrable, Quality.Weakpoints }, penalties: new Effects() { new Effect(false, false, "Stealth TotalModifier", -20, "Bracers") });
+                new Quality[] { Quality.Impenetrable, Quality.Weakpoints }, penalties: new Effects() { new Effect(false, false, "Stealth TotalModifier", -20, "Plate Leggings") });
 
             yield return CreateArmor(parent, "Helm", 2, MoneyConverter(gold: 3),2,Rarity.Rare, EquipLocations.Head, "Heavy Armor",
                 new Quality[] { Quality.Impenetrable, Quality.Weakpoints },
                 penalties: new Effects() { 
-                    new Effect(false, false, "Stealth TotalModifier", -10, "Open Helm"),
-                    new Effect(false, false, "Perception PercentageModifier", -20, "Open Helm")
+                    new Effect(false, false, "Stealth TotalModifier", -10, "Helm"),
+                    new Effect(false, false, "Perception PercentageModifier", -20, "Helm")
                 });
             
             yield return CreateArmor(parent, "Bracers", 2, MoneyConverter(gold: 8),3, Rarity.Rare, EquipLocations.Arms, "Heavy Armor",

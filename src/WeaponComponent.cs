@@ -101,11 +101,10 @@ public class WeaponComponent : ICharacterElement
         {
             get
             {
-                // The result is at most zero and is subtracted from the bonus. Damage 3, buffer 1
-                // gives min(4,0)=0, so there is no change. A negative buffer larger than the
-                // damage would add the difference.
-                var banded = DurabilityDamage + DurabilityBuffer;
-                banded = Math.Min(banded, 0);
+                // The damage beyond the buffer, at least zero, is subtracted from the bonus.
+                // Damage 3, buffer 1 gives max(2,0)=2.
+                var banded = DurabilityDamage - DurabilityBuffer;
+                banded = Math.Max(banded, 0);
                 var chardmg = Parent!.GetCharacteristicBonusOrDefault(CharacteristicDamage)-banded;
                 if (MeleeDamage > 0)
                 {

@@ -17,6 +17,13 @@ namespace WFRP_Backend.Tests
             coif.DeEquip();
             Assert.Equal(20, character.GetSkill("Stealth", "Urban").CurrentValue);
 
+            // Practical lifts a penalty up to zero, not past it.
+            var hood = Trapping.CreateArmor(character, "Hood", 1, 0, 0, Rarity.Common, EquipLocations.Head, "Light Armor", new[] { Quality.Practical },
+                penalties: new Effects { new Effect(false, false, "Stealth TotalModifier", -5, "Hood") });
+            hood.ForceAddToCharacter();
+            hood.Equip();
+            Assert.Equal(20, character.GetSkill("Stealth", "Urban").CurrentValue);
+
             var buckler = new Trapping(character) { Name = "Buckler", EquipLocations = EquipLocations.Hand, Qualities = new[] { Quality.Shield(2) } };
             buckler.ForceAddToCharacter();
             character.Shield = 1;

@@ -70,6 +70,11 @@ namespace WFRP_Backend.Tests
             character.HeadAP = 2;
             coat.DeEquip();
             Assert.Equal((1, 2), (character.BodyAP, character.HeadAP));
+
+            var breastplate = Catalogue(character, "Leather Breastplate");
+            breastplate.ForceAddToCharacter();
+            breastplate.Equip();
+            Assert.Equal((3, 2), (character.BodyAP, character.HeadAP));
         }
 
         [Fact]
@@ -84,6 +89,9 @@ namespace WFRP_Backend.Tests
             Skill.Lookup(character, "Melee (Flail)")[0].ForceAddToCharacter();
             Assert.Contains(flail.Weapon.ActiveQualities, x => x.Name == "Wrap");
             Assert.DoesNotContain(flail.Weapon.ActiveQualities, x => x.Name == "Dangerous");
+
+            flail.Weapon.DurabilityDamage = 1;
+            Assert.Equal(3 + 2 - 1, flail.Weapon.Damage);
         }
 
         [Fact]
