@@ -19,7 +19,7 @@ namespace WFRP_Backend
         /// the field directly and never runs the setter's remote update.
         /// </summary>
         [JsonProperty]
-        private string _SourceName;
+        private string _SourceName = "";
         /// <summary>
         /// Parent is left out of JSON, so a copy made through dt always starts with no parent.
         /// </summary>
@@ -190,7 +190,7 @@ namespace WFRP_Backend
 
             list.AddRange(CreateSkills(parent, "Channelling",
                 "The Channelling Skill measures your ability to call upon and control the various Winds of Magic, and is solely used by the magic rules.Channelling is a special skill in that it is both Grouped, allowing for Specialisations, and also ungrouped, for those not properly trained to channel magic.See Chapter 8: Magic for details concerning this.",
-                "WP", new string[] { "Aqshy", "Azyr", "Chamon", "Dhar", "Ghur", "Ghyran", "Hysh", "Shyish", "Ulgu", "Hedgecraft", "Dhar" }, false, source));
+                "WP", new string[] { "Aqshy", "Azyr", "Chamon", "Dhar", "Ghur", "Ghyran", "Hysh", "Shyish", "Ulgu", "Hedgecraft" }, false, source));
 
             list.AddRange(CreateSkills(parent, "Charm",
                 "Charm makes people think favourably of you, your opinions, and proposed actions.Passing an Opposed Charm / Cool Test allows you to influence the behaviour of one or more targets, up to a maximum number equal to your Fellowship Bonus + SL, affecting those with the lowest Willpower first.If a target is amenable to your Charm, the Test will be uncontested.<br>Your GM may permit you to use Charm in Combat if they think your foes might be susceptible to you pleading for your life or making persuasive arguments to stop the violence(although good luck charming a Goblin)!<br>If you use Charm as your Action, calculate the number of targets affected as normal.If you use it to defend, you only affect your attacker.If you succeed, any affected targets will not attack you this round and you gain + 1 Advantage as normal.You may do this in successive rounds until you choose to stop or fail a Charm Test, after which your words carry no more weight."
@@ -444,8 +444,7 @@ namespace WFRP_Backend
             var list = new List<Skill>();
             foreach(var sp in spes)
             {
-                sp.Trim();
-                var t = SkillDictonary[name][sp];
+                var t = SkillDictonary[name][sp.Trim()];
                 // A copy is made so that setting SourceName and Parent never changes the shared
                 // cache entry.
                 t = dt(t);
@@ -464,7 +463,7 @@ namespace WFRP_Backend
         [JsonIgnore]
         public static readonly string[] Trades = new string[] { "Apothecary", "Calligrapher", "Chandler", "Carpenter", "Cook", "Embalmer", "Smith", "Tanner", "Engineering", "Brewer", "Herbalist", "Vinter", "Barber", "Printing", "Art Supplies", "Gunsmith", "Poisons", "Explosives", "Charms", "Tinker", "Boatbuilding", "Engraver", "Farrier", "Cartographer" };
         [JsonIgnore]
-        public static readonly string[] Lores = new string[] { "Geology", "Engineering", "Herbs", "Law", "Theology", "Warfare", "Chaos", "Dragons", "Giants", "Trolls", "Anatomy", "Heraldry", "Etiquette", "Magic", "Dark Magic", "Daemonology", "Local", "Politics", "Empire", "History", "Medicine", "Art", "Genealogy", "Riverways", "Taxes", "Folklore", "Wrecks", "Witches", "Torture", "Geography", "Sigmar", "Routes", "Prophecy", "Astrology", "Beasts", "Spirits", "Poison", "Science", "Plants", "Chemistry", "Apothecary", "Reikland", "Metallurgy", "Noble", "Chaos", "Dwarfs", "Oceans", "Manann", "Tzeentch", "Khorne", "Nurgle", "Slaanesh" };
+        public static readonly string[] Lores = new string[] { "Geology", "Engineering", "Herbs", "Law", "Theology", "Warfare", "Chaos", "Dragons", "Giants", "Trolls", "Anatomy", "Heraldry", "Etiquette", "Magic", "Dark Magic", "Daemonology", "Local", "Politics", "Empire", "History", "Medicine", "Art", "Genealogy", "Riverways", "Taxes", "Folklore", "Wrecks", "Witches", "Torture", "Geography", "Sigmar", "Routes", "Prophecy", "Astrology", "Beasts", "Spirits", "Poison", "Science", "Plants", "Chemistry", "Apothecary", "Reikland", "Metallurgy", "Noble", "Dwarfs", "Oceans", "Manann", "Tzeentch", "Khorne", "Nurgle", "Slaanesh" };
         [JsonIgnore]
         public static readonly string[] Arts = new string[] { "Writing", "Calligraphy", "Icons", "Cartography", "Engraving", "Mosaics", "Painting", "Sculpture", "Tattoo", "Weaving" };
         [JsonIgnore]

@@ -1,3 +1,4 @@
+using Microsoft.JSInterop;
 using Newtonsoft.Json;
 using WFRP_Backend;
 using WFRP_Backend.Stubs;
@@ -66,6 +67,36 @@ namespace WFRP_Backend.Tests
             Assert.Equal("u", await FirebaseHandler.GetUid());
             FirebaseHandler.Logout();
             Assert.Null(await FirebaseHandler.GetUid());
+        }
+
+        [Fact]
+        public void BuildingTheBasicSkillsOfASavedCharacterSendsNothing()
+        {
+            var calls = new CallLog();
+            FirebaseHandler.Initialize(calls);
+            var character = Make.Character();
+            character.Id = "saved";
+            calls.Names.Clear();
+
+            Skill.GetAllBasicSkillsLocal(character);
+            Assert.Empty(calls.Names);
+        }
+
+        /// <summary>
+        /// Answers every call with nothing and keeps the names of the functions called.
+        /// </summary>
+        private class CallLog : IJSRuntime
+        {
+            public List<string> Names { get; } = new();
+            public ValueTask<TValue> InvokeAsync<TValue>(string identifier, object?[]? args)
+            {
+                Names.Add(identifier);
+                return ValueTask.FromResult(default(TValue)!);
+            }
+            public ValueTask<TValue> InvokeAsync<TValue>(string identifier, CancellationToken cancellationToken, object?[]? args)
+            {
+                return InvokeAsync<TValue>(identifier, args);
+            }
         }
     }
 }

@@ -11,6 +11,7 @@ namespace WFRP_Backend.Tests
             Assert.Equal("", Assert.Single(Skill.Lookup(character, "Athletics")).Specialisation);
             Assert.Equal("Basic", Assert.Single(Skill.Lookup(character, "Melee (Basic)")).Specialisation);
             Assert.Equal(new[] { "Tilean", "Classical", "Battle" }, Skill.Lookup(character, "Language (Tilean, Classical or Battle)").Select(x => x.Specialisation));
+            Assert.Equal(new[] { "Tilean", "Battle" }, Skill.Lookup(character, "Language (Tilean , Battle )").Select(x => x.Specialisation));
             Assert.Equal(8, Skill.Lookup(character, "Melee (any)").Count);
             Assert.All(Skill.Lookup(character, "Stealth (any)", "Thief"), x => Assert.Equal(("Thief", character), (x.SourceName, x.Parent)));
             Assert.Throws<KeyNotFoundException>(() => Skill.Lookup(character, "Melee (Spoon)"));
