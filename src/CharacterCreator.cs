@@ -261,7 +261,7 @@ namespace WFRP_Backend
                 .ForEach(x => x.ForceAddToCharacter());
 
             // Grants the accepted-career bonus, since the random path always keeps what it rolls.
-            _char.AddXP(20);
+            _char.AddXP(50);
             return this;
         }
 

@@ -128,7 +128,7 @@ namespace WFRP_Backend.Tests
                 .RandomCharacteristics().RandomWealth().RandomName().RandomAge().RandomHeight().RandomHairColor().RandomEyeColor().Create();
 
             Assert.Contains(character.Career.MainName, Career.GetAllCareerLocal(null).Select(x => x.MainName));
-            Assert.Equal(20, character.XpCurrent);
+            Assert.Equal(50, character.XpCurrent);
             Assert.All(character.Career.Trappings[0], t => Assert.Contains(character.Trappings, x => x.Name == t.Name));
             Assert.Contains(character.Trappings, x => x.Name == "Pouch");
         }
