@@ -88,12 +88,12 @@ namespace WFRP_Backend.Tests
         private class CallLog : IJSRuntime
         {
             public List<string> Names { get; } = new();
-            public ValueTask<TValue> InvokeAsync<TValue>(string identifier, object?[]? args)
+            public ValueTask<TValue> InvokeAsync<TValue>(string identifier, object[] args)
             {
                 Names.Add(identifier);
                 return ValueTask.FromResult(default(TValue)!);
             }
-            public ValueTask<TValue> InvokeAsync<TValue>(string identifier, CancellationToken cancellationToken, object?[]? args)
+            public ValueTask<TValue> InvokeAsync<TValue>(string identifier, CancellationToken cancellationToken, object[] args)
             {
                 return InvokeAsync<TValue>(identifier, args);
             }
