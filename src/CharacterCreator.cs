@@ -276,12 +276,11 @@ namespace WFRP_Backend
 
         public ISelectSpeciesSkillsStageOne RandomExtraPointsAllocation()
         {
-            // Picks from 0 to ExtraPoints inclusive; the share named fate below is actually added
-            // to resilience and the rest to fate.
-            int numbah = _rnd.Next(_char.Species.ExtraPoints + 1);
-            int fate = _char.Species.ExtraPoints - numbah;
-            _char.Fate += numbah;
-            _char.Resilience += fate;
+            // Picks from 0 to ExtraPoints inclusive for fate; the rest goes to resilience.
+            int fate = _rnd.Next(_char.Species.ExtraPoints + 1);
+            int resilience = _char.Species.ExtraPoints - fate;
+            _char.Fate += fate;
+            _char.Resilience += resilience;
             return this;
         }
 
@@ -305,7 +304,7 @@ namespace WFRP_Backend
         {
             // Dice count as inches and are converted to centimetres, truncating the fraction; for
             // example 7 on the dice adds 17 cm.
-            _char.Height = _char.Species.BaseHeight + (int)(2.54f * (float)Dice.RollD10(_char.Species.HeightDiceAmount, _rnd));
+            _char.Height = _char.Species.BaseHeight + (int)(2.54f * Dice.RollD10(_char.Species.HeightDiceAmount, _rnd));
             return this;
         }
 
@@ -436,7 +435,7 @@ namespace WFRP_Backend
         public ISelectExtraPointsStage RolledCharacteristics(params int[] Rolls)
         {
             // With no earlier roll stored, the values count as matching and earn the full bonus.
-            bool flag = true;
+            bool matchesStoredRoll = true;
             if (RolledCharacteristicsValues != null)
             {
                 // Assumes Rolls has no more entries than the stored roll, otherwise the index goes
@@ -445,7 +444,7 @@ namespace WFRP_Backend
                 {
                     if (Rolls[i] != RolledCharacteristicsValues[i])
                     {
-                        flag = false; break;
+                        matchesStoredRoll = false; break;
                     }
                 }
             }
@@ -453,7 +452,7 @@ namespace WFRP_Backend
             // 25 XP for using rolled values at all, another 25 when they equal the stored roll
             // exactly.
             _char.AddXP(25);
-            if (flag)
+            if (matchesStoredRoll)
             {
                 _char.AddXP(25);
             }
@@ -762,7 +761,7 @@ namespace WFRP_Backend
                     continue;
                 }
                 rolled.Add(checkingString);
-                table[i] = availableTalent.ToArray(); //add to return
+                table[i] = availableTalent; //add to return
             }
             RandomTalents = table;
             rolledTalents = table;
