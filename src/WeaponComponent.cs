@@ -103,16 +103,15 @@ public class WeaponComponent : ICharacterElement
             {
                 // The damage beyond the buffer, at least zero, is subtracted from the bonus.
                 // Damage 3, buffer 1 gives max(2,0)=2.
-                var banded = DurabilityDamage - DurabilityBuffer;
-                banded = Math.Max(banded, 0);
-                var chardmg = Parent!.GetCharacteristicBonusOrDefault(CharacteristicDamage)-banded;
+                var excessDurabilityDamage = Math.Max(DurabilityDamage - DurabilityBuffer, 0);
+                var characteristicBonus = Parent!.GetCharacteristicBonusOrDefault(CharacteristicDamage)-excessDurabilityDamage;
                 if (MeleeDamage > 0)
                 {
-                    return MeleeDamage + ExtraMeleeDamage.Value + chardmg + ActiveQualities.Sum(x => x.GetModifier<int>("MeleeDamage"));
+                    return MeleeDamage + ExtraMeleeDamage.Value + characteristicBonus + ActiveQualities.Sum(x => x.GetModifier<int>("MeleeDamage"));
                 }
                 else
                 {
-                    return RangedDamage + ExtraRangedDamage.Value + chardmg + ActiveQualities.Sum(x => x.GetModifier<int>("RangedDamage"));
+                    return RangedDamage + ExtraRangedDamage.Value + characteristicBonus + ActiveQualities.Sum(x => x.GetModifier<int>("RangedDamage"));
                 }
             }
         }
