@@ -21,7 +21,7 @@ namespace WFRP_Backend
         [JsonProperty]
         private string _SourceName = "";
         /// <summary>
-        /// Parent is left out of JSON, so a copy made through dt always starts with no parent.
+        /// Parent is left out of JSON, so a copy made through DeepCopy always starts with no parent.
         /// </summary>
         [JsonIgnore]
         public Character Parent { get; set; }
@@ -74,8 +74,8 @@ namespace WFRP_Backend
             PercentageModifier = new Property<int>($"{name} {specialisation} PercentageModifier", parent, 0);
         }
         /// <summary>
-        /// This parameterless constructor is the one Newtonsoft.Json uses when dt deserialises a
-        /// copy. The Property fields stay null until the JSON fills them.
+        /// This parameterless constructor is the one Newtonsoft.Json uses when DeepCopy deserialises
+        /// a copy. The Property fields stay null until the JSON fills them.
         /// </summary>
         public Skill()
         {
@@ -413,7 +413,7 @@ namespace WFRP_Backend
         /// Alternatives inside the brackets are split on ", " or " or ". "A, B or C" yields A, B
         /// and C, while "A,B" with no space stays one key.
         /// </summary>
-        private static Regex reg = new Regex(", | or ");
+        private static Regex SpecialisationSeparator = new Regex(", | or ");
         /// <summary>
         /// Finds copies of the provided skills in the skilllist
         /// </summary>
@@ -434,20 +434,20 @@ namespace WFRP_Backend
             // "(any)" returns a copy of every specialisation stored under that name.
             if (spe == "any")
             {
-                var mylist = SkillDictonary[name].Values.ToList().Select((a)=>dt(a)).ToList();
+                var mylist = SkillDictonary[name].Values.ToList().Select((a)=>DeepCopy(a)).ToList();
                 mylist.ForEach((a) => { a.SourceName = source; a.AddParent(parent); }); return mylist;
 
             }
             // Splitting an empty specialisation still yields one empty key, so input without
             // brackets takes this path as a single lookup.
-            var spes = reg.Split(spe);
+            var spes = SpecialisationSeparator.Split(spe);
             var list = new List<Skill>();
             foreach(var sp in spes)
             {
                 var t = SkillDictonary[name][sp.Trim()];
                 // A copy is made so that setting SourceName and Parent never changes the shared
                 // cache entry.
-                t = dt(t);
+                t = DeepCopy(t);
                 // SourceName is set while the copy still has no parent, so it is not synced.
                 // AddParent comes afterwards and sends nothing to the remote store.
                 t.SourceName = source;
@@ -483,7 +483,7 @@ namespace WFRP_Backend
         /// This makes a deep copy by JSON round trip. Anything marked JsonIgnore, including Parent,
         /// is not carried over, while the private _SourceName is.
         /// </summary>
-        static internal Skill dt(Skill s)
+        static internal Skill DeepCopy(Skill s)
         {
 
             return JsonConvert.DeserializeObject<Skill> (JsonConvert.SerializeObject(s));
@@ -491,7 +491,7 @@ namespace WFRP_Backend
         /// <summary>
         /// Each entry is (threshold, cost). CostToAdvance uses the first entry whose threshold is
         /// strictly above the current advancements. For example, 0 to 4 advancements cost 10, 7
-        /// costs 15, 22 costs 30, and 70 or more cost 440.
+        /// costs 15, 22 costs 40, and 70 or more cost 440.
         /// </summary>
         [JsonIgnore]
         private static readonly (int, int)[] CostArray = new (int, int)[]
