@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WFRP_Backend;
 using Newtonsoft.Json;
 
 namespace WFRP_Backend
@@ -419,9 +418,9 @@ namespace WFRP_Backend
             get
             {
                 int totalInches = (int)Math.Round(Height / 2.54);
-                int Feet = totalInches / 12;
-                int inches = totalInches - Feet * 12;
-                return $"{Feet}'{inches}\"";
+                int feet = totalInches / 12;
+                int inches = totalInches - feet * 12;
+                return $"{feet}'{inches}\"";
             }
         }
         [JsonIgnore]
@@ -501,7 +500,7 @@ namespace WFRP_Backend
             get { return Money / 240; }
             // Setting a coin type adds the difference in copper to the total, so the other coin
             // types keep their values unless the change carries over.
-            set { var d = value - Gold; Money += d * 240; }
+            set { Money += (value - Gold) * 240; }
         }
         [JsonIgnore]
         public int Silver
@@ -509,13 +508,13 @@ namespace WFRP_Backend
             // This subtracts the gold part before dividing, so the result stays in the range 0 to
             // 19.
             get { return (Money - Gold * 240) / 12; }
-            set { var d = value - Silver; Money += d * 12; }
+            set { Money += (value - Silver) * 12; }
         }
         [JsonIgnore]
         public int Copper
         {
             get { return Money % 12; }
-            set { var d = value - Copper; Money += d; }
+            set { Money += value - Copper; }
         }
         [JsonIgnore]
         public int BonusCopperIncomeD10
@@ -722,7 +721,7 @@ namespace WFRP_Backend
             {
                 var r = _Resolve.Value;
                 // Resolve is held between 0 and Resilience plus the resolve modifier.
-                _Resolve.Value = Math.Clamp(value, 0, + Resilience + MaxResolveModifier);
+                _Resolve.Value = Math.Clamp(value, 0, Resilience + MaxResolveModifier);
                 if (r != value)
                 {
                     FirebaseSet(_Resolve, "_Resolve");
@@ -940,7 +939,7 @@ namespace WFRP_Backend
         {
             get
             {
-                return 0 +
+                return
                     WoundsStrengthMultiplier * GetCharacteristicBonus("S") +
                     WoundsToughnessMultiplier * GetCharacteristicBonus("T") +
                     WoundsWillpowerMultiplier * GetCharacteristicBonus("WP") +
@@ -1368,8 +1367,7 @@ namespace WFRP_Backend
                 // MemorizeableSpells text and XpCurrent are all unchanged.
                 if (_LastMemorizeableSpells != null)
                 {
-                    var id = _LastMemorizeableSpellsID;
-                    if (id == (MemorizedSpells.Count, GetEffectID(), MemorizeableSpells?.Value, XpCurrent))
+                    if (_LastMemorizeableSpellsID == (MemorizedSpells.Count, GetEffectID(), MemorizeableSpells?.Value, XpCurrent))
                     {
                         return _LastMemorizeableSpells;
                     }
@@ -1434,8 +1432,7 @@ namespace WFRP_Backend
             {
                 if (_LastAvailableSpells != null)
                 {
-                    var id = _LastAvailableSpellsID;
-                    if (id == (MemorizedSpells.Count, GetEffectID(), ExtraSpells?.Value))
+                    if (_LastAvailableSpellsID == (MemorizedSpells.Count, GetEffectID(), ExtraSpells?.Value))
                     {
                         return _LastAvailableSpells;
                     }
@@ -1483,8 +1480,7 @@ namespace WFRP_Backend
             {
                 if (_LastManifestablePrayers != null)
                 {
-                    var id = _LastManifestablePrayersID;
-                    if (id == (ManifestedPrayers.Count, GetEffectID(), ManifestablePrayers?.Value))
+                    if (_LastManifestablePrayersID == (ManifestedPrayers.Count, GetEffectID(), ManifestablePrayers?.Value))
                     {
                         return _LastManifestablePrayers;
                     }
@@ -1519,9 +1515,9 @@ namespace WFRP_Backend
                     return new List<Prayer>();
                 }
                 List<Prayer> ret = new List<Prayer>();
-                foreach (var spellName in ExtraPrayers.Value.Split('\n'))
+                foreach (var prayerName in ExtraPrayers.Value.Split('\n'))
                 {
-                    ret.AddRange(Prayer.Lookup(this, spellName));
+                    ret.AddRange(Prayer.Lookup(this, prayerName));
                 }
                 return ret;
             }
@@ -1536,8 +1532,7 @@ namespace WFRP_Backend
             {
                 if (_LastAvailablePrayers != null)
                 {
-                    var id = _LastAvailablePrayersID;
-                    if (id == (ManifestedPrayers.Count, GetEffectID(), ExtraPrayers?.Value))
+                    if (_LastAvailablePrayersID == (ManifestedPrayers.Count, GetEffectID(), ExtraPrayers?.Value))
                     {
                         return _LastAvailablePrayers;
                     }
