@@ -28,9 +28,9 @@ namespace WFRP_Backend {
         }
         public static Career Lookup(Character parent, string mainName) {
             // Throws KeyNotFoundException when mainName is not a known career.
-            var a = Copy(CareerDictonary[mainName]);
-            a.AddParent(parent);
-            return a;
+            var career = Copy(CareerDictonary[mainName]);
+            career.AddParent(parent);
+            return career;
         }
 
         [JsonIgnore]

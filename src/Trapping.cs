@@ -145,7 +145,7 @@ namespace WFRP_Backend
         /// subtracts one per MinAmount-sized bundle, rounding up.
         /// </summary>
         [JsonIgnore]
-        public int Enc { get => Math.Max(0,_Enc + Qualities.Sum(x => x.GetModifier<int>("Enc")) - (Equiped ? 1 : 0)* (int)(Math.Ceiling((double)Amount / (double)MinAmount))); }
+        public int Enc { get => Math.Max(0,_Enc + Qualities.Sum(x => x.GetModifier<int>("Enc")) - (Equiped ? 1 : 0)* (int)(Math.Ceiling((double)Amount / MinAmount))); }
         [JsonIgnore]
         public bool Stackable
         {
@@ -838,11 +838,11 @@ namespace WFRP_Backend
             };
             yield return trapping;
 
-        var trapping2 = CreateArmor(parent, "Locked  Gauntlet", 2, MoneyConverter(gold: 9), 3,Rarity.Rare, EquipLocations.Arms, "Heavy Armor",
+        var lockedGauntlet = CreateArmor(parent, "Locked  Gauntlet", 2, MoneyConverter(gold: 9), 3,Rarity.Rare, EquipLocations.Arms, "Heavy Armor",
                 new Quality[] { Quality.Impenetrable, Quality.Weakpoints }, penalties: new Effects() { new Effect(false, false, "Stealth TotalModifier", -10, "Locked Gauntlet") });
-        trapping2.Weapon = new WeaponComponent(parent)
+        lockedGauntlet.Weapon = new WeaponComponent(parent)
             {                
-                TParent = trapping2,
+                TParent = lockedGauntlet,
                 Primary = WeaponType.Brawling,
                 Secondary = WeaponType.WS,
                 Range = WeaponRange.Personal,
@@ -852,8 +852,8 @@ namespace WFRP_Backend
                 CharacteristicDamage = "SB",
                 MeleeDamage = 2
             };
-        trapping2.Description = "If a Character equipped with a locked gauntlet would normally be forced to drop an item held in that hand, they do not drop it. Instead, they suffer a -20 penalty to any Tests made with that item, including Melee Tests, for however long the circumstances that would have caused them to drop it remain in effect (to a minimum of one turn). If something occurs during this time that would cause them to drop the item again, they drop it despite wearing a locked gauntlet.";
-            yield return trapping2;
+        lockedGauntlet.Description = "If a Character equipped with a locked gauntlet would normally be forced to drop an item held in that hand, they do not drop it. Instead, they suffer a -20 penalty to any Tests made with that item, including Melee Tests, for however long the circumstances that would have caused them to drop it remain in effect (to a minimum of one turn). If something occurs during this time that would cause them to drop the item again, they drop it despite wearing a locked gauntlet.";
+            yield return lockedGauntlet;
         }
 
 
