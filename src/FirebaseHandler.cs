@@ -176,31 +176,31 @@ namespace WFRP_Backend
             await JS.InvokeVoidAsync("firebaseAddSkill", characterId, JsonConvert.SerializeObject(skill), uuid);
         }
         
-        public static async void AddTrapping(string characterId, Trapping skill, string uuid = null)
+        public static async void AddTrapping(string characterId, Trapping trapping, string uuid = null)
         {
             if (string.IsNullOrWhiteSpace(characterId) || !Ready)
                 return;
             if (uuid == null) uuid = await GetUid();
-            await JS.InvokeVoidAsync("firebaseAddTrapping", characterId, JsonConvert.SerializeObject(skill), uuid);
+            await JS.InvokeVoidAsync("firebaseAddTrapping", characterId, JsonConvert.SerializeObject(trapping), uuid);
         }
         
-        public static async void UpdateTalentField(string characterId, Talent sk, string path, object obj, string uuid = null)
+        public static async void UpdateTalentField(string characterId, Talent talent, string path, object obj, string uuid = null)
         {
             if (string.IsNullOrWhiteSpace(characterId) || !Ready)
                 return;
             if (uuid == null) uuid = await GetUid();
             // Talents are identified by Name alone.
-            await JS.InvokeVoidAsync("firebaseUpdateTalentField", characterId, sk.Name, path.Replace(ReplacedString, JsonConvert.SerializeObject(obj)), uuid);
+            await JS.InvokeVoidAsync("firebaseUpdateTalentField", characterId, talent.Name, path.Replace(ReplacedString, JsonConvert.SerializeObject(obj)), uuid);
         }
 
-        public static async void UpdateTrappingField(string characterId, Trapping sk, string path, object obj, string uuid = null)
+        public static async void UpdateTrappingField(string characterId, Trapping trapping, string path, object obj, string uuid = null)
         {
             if (string.IsNullOrWhiteSpace(characterId) || !Ready)
                 return;
             if (uuid == null) uuid = await GetUid();
             string val = path.Replace(ReplacedString, JsonConvert.SerializeObject(obj));
             // Trappings are identified by Id, not by name.
-            await JS.InvokeVoidAsync("firebaseUpdateTrappingField", characterId, sk.Id, val, uuid);
+            await JS.InvokeVoidAsync("firebaseUpdateTrappingField", characterId, trapping.Id, val, uuid);
         }
 
 
@@ -214,27 +214,27 @@ namespace WFRP_Backend
 
 
 
-        public static async void UpdateEffect(string characterId,Effect sk, string uuid = null)
+        public static async void UpdateEffect(string characterId,Effect effect, string uuid = null)
         {
             if (string.IsNullOrWhiteSpace(characterId) || !Ready)
                 return;
             if (uuid == null) uuid = await GetUid();
-            await JS.InvokeVoidAsync("firebaseUpdateEffect", characterId, JsonConvert.SerializeObject(sk), uuid);
+            await JS.InvokeVoidAsync("firebaseUpdateEffect", characterId, JsonConvert.SerializeObject(effect), uuid);
         }
 
-        internal static async void AddEffect(string characterId, Effect sk, string uuid = null)
+        internal static async void AddEffect(string characterId, Effect effect, string uuid = null)
         {
             if (string.IsNullOrWhiteSpace(characterId) || !Ready)
                 return;
             if (uuid == null) uuid = await GetUid();
-            await JS.InvokeVoidAsync("firebaseAddEffect", characterId, JsonConvert.SerializeObject(sk), uuid);
+            await JS.InvokeVoidAsync("firebaseAddEffect", characterId, JsonConvert.SerializeObject(effect), uuid);
         }
-        public static async void RemoveEffect(string characterId, Effect sk, string uuid = null)
+        public static async void RemoveEffect(string characterId, Effect effect, string uuid = null)
         {
             if (string.IsNullOrWhiteSpace(characterId) || !Ready)
                 return;
             if (uuid == null) uuid = await GetUid();
-            await JS.InvokeVoidAsync("firebaseRemoveEffect", characterId, sk.Id, uuid);
+            await JS.InvokeVoidAsync("firebaseRemoveEffect", characterId, effect.Id, uuid);
         }
         public static async void RemoveTrapping(string characterId, Trapping trap, string uuid = null)
         {
