@@ -1,18 +1,16 @@
 namespace WFRP_Backend
 {
     /// <summary>
-    /// The effects on a character or an item. stateID changes whenever an effect is added,
-    /// removed or modified, so caches can be keyed on it.
+    /// The effects on a character or an item. stateID is a hash of their content, so it changes
+    /// whenever an effect is added, removed or modified, and caches can be keyed on it.
     /// </summary>
     public class Effects : List<Effect>
     {
-        private uint _Changes = 0;
         public uint stateID
         {
             get
             {
                 var hash = new HashCode();
-                hash.Add(_Changes);
                 foreach (var e in this)
                 {
                     hash.Add(e.Id);
@@ -24,15 +22,9 @@ namespace WFRP_Backend
                 return (uint)hash.ToHashCode();
             }
         }
-        public new void Add(Effect effect)
-        {
-            base.Add(effect);
-            _Changes++;
-        }
         public void AddRangeEffect(IEnumerable<Effect> effects)
         {
-            foreach (var e in effects)
-                Add(e);
+            AddRange(effects);
         }
         /// <summary>
         /// Removes every effect that shares an Id with one of the given effects.
@@ -41,7 +33,6 @@ namespace WFRP_Backend
         {
             var ids = effects.Select(x => x.Id).ToHashSet();
             RemoveAll(x => ids.Contains(x.Id));
-            _Changes++;
         }
         /// <summary>
         /// Applies the effects that reach name: SetValue effects replace the value first, the
